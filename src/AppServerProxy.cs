@@ -50,8 +50,9 @@ namespace KactusClient
         }
         #region IAppServer Members
         /// <summary>
-        /// A communication error or timeout causes one reconnect and one retry. An exception thrown
-        /// by the retry is not caught here.
+        /// A communication error causes one reconnect and one retry. An exception thrown by the
+        /// retry is not caught here. A timeout reconnects but does not send the update again,
+        /// because the server may already have applied it.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -77,12 +78,10 @@ namespace KactusClient
                 if (obj == null) return DBNull.Value;
                 else return obj;
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException Ex)
             {
                 InicializaServer();
-                object obj = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (obj == null) return DBNull.Value;
-                else return obj;
+                throw new COMException(Ex.GetType().FullName + Message);
             }
             catch (Exception Ex)
             {
@@ -323,7 +322,7 @@ namespace KactusClient
         #region IAppServerProxy Members
 
         /// <summary>
-        /// Returns the service's result code. On a communication error or timeout it returns 0 with
+        /// Returns the service's result code. On a communication error or timeout it returns 1 with
         /// the exception text instead of throwing. A FaultException and other errors, such as a
         /// non-array p_data_in failing the cast, are thrown as COMException.
         /// </summary>
@@ -349,16 +348,15 @@ namespace KactusClient
             {
                 //Error de comunicaciones
                 p_data_out = 0;
-                // Returning 0 here hides the failure from InicializaServer, which throws only on
-                // 1.
+                // Returning 1 makes InicializaServer throw this text instead of retrying.
                 p_txtError = Ex.Message;
-                return 0;
+                return 1;
             }
             catch (System.TimeoutException Ex)
             {
                 p_data_out = 0;
                 p_txtError = Ex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception Ex)
             {
@@ -575,8 +573,9 @@ namespace KactusClient
         }
 
         /// <summary>
-        /// Retried once after reconnecting on either a communication error or a timeout, like
-        /// AS_ApplyUpdates and AS_GetRecords.
+        /// Retried once after reconnecting on a communication error, like AS_ApplyUpdates and
+        /// AS_GetRecords. A timeout reconnects but does not run the statement again, because the
+        /// server may already have run it.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -605,14 +604,10 @@ namespace KactusClient
                 pDataOUT = pDataOUT2;
                 return pInt;
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException Ex)
             {
                 InicializaServer();
-                object[] pDataIN2 = ((object[])(pDataIN));
-                object[] pDataOUT2;
-                int pInt = this.com.EjecutarSQL(pDataIN2, out pDataOUT2, out pStError);
-                pDataOUT = pDataOUT2;
-                return pInt;
+                throw new COMException(Ex.GetType().FullName + "  " + Message);
             }
             catch (Exception Ex)
             {
@@ -623,7 +618,7 @@ namespace KactusClient
         #endregion IAppServerProxy Members
         #region IAppServer Members
         /// <summary>
-        /// Replaces the channel without closing the previous one, and does not log in. ProgramLogin
+        /// Aborts the previous channel once the new one is built, and does not log in. ProgramLogin
         /// must follow.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
@@ -632,6 +627,7 @@ namespace KactusClient
             g_valueB = valueB;
             //Lectura del WebService
             var wrapper1 = new ServiceWrapper<IAppServerService>(valueA, valueB);
+            if (com != null) ((System.ServiceModel.IClientChannel)com).Abort();
             // Only the channel is kept. The wrapper object is not stored.
             com = wrapper1.Channel;            
         }

@@ -14,7 +14,8 @@ public class AppServerProxyTests : IDisposable
 {
     const string Server = "net.tcp://localhost:8611", Service = "KFdHforoWCF";
     ServiceHost host = AppServerService.Open(Server + "/" + Service);
-    readonly StringWriter log = new StringWriter();
+    const string Inactivity = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+    readonly Log log = new Log();
     readonly AppServerProxy proxy = new AppServerProxy();
 
     public AppServerProxyTests()
@@ -32,6 +33,18 @@ public class AppServerProxyTests : IDisposable
     {
         host.Close();
         host = AppServerService.Open(Server + "/" + Service);
+    }
+
+    // The stand-in's printed lines. When it prints the call named in Drop, its connection is cut:
+    // the server runs the call, and its answer never reaches the proxy.
+    class Log : StringWriter
+    {
+        public string Drop;
+        public override void WriteLine(string value)
+        {
+            base.WriteLine(value);
+            if (Drop != null && value.StartsWith(Drop + "(")) { Drop = null; OperationContext.Current.Channel.Abort(); }
+        }
     }
 
     string[] Calls(string name) =>
@@ -140,18 +153,24 @@ public class AppServerProxyTests : IDisposable
     }
 
     [Fact]
-    public void LostConnectionReconnectsSignsInAgainAndRetries()
+    public void LostConnectionReconnectsSignsInAgainAndRetriesReads()
     {
         Login("ana");
         object owner = "o", parameters = "p";
         Restart();
         Assert.Equal("dsA 'sel' [p]", proxy.AS_GetRecords("dsA", 1, out _, 0, "sel", ref parameters, ref owner));
-        Restart();
-        Assert.Equal("dsA aplico d1", proxy.AS_ApplyUpdates("dsA", "d1", 5, out _, ref owner));
-        Restart();
-        Assert.Equal(0, proxy.EjecutarSQL(new object[] { "delete from t" }, out object dataOut, out _));
-        Assert.Equal(new object[] { "Ejecutado: delete from t" }, dataOut);
-        Assert.Equal(new[] { "ProgramLogin(ana, clave)", "ProgramLogin(ana, clave)", "ProgramLogin(ana, clave)", "ProgramLogin(ana, clave)" }, Calls("ProgramLogin"));
+        Assert.Equal(new[] { "ProgramLogin(ana, clave)", "ProgramLogin(ana, clave)" }, Calls("ProgramLogin"));
+
+        // A write whose answer is lost after the server ran it is not sent again.
+        log.Drop = "AS_ApplyUpdates";
+        Assert.Contains(Inactivity, Assert.Throws<COMException>(() => proxy.AS_ApplyUpdates("dsA", "d1", 5, out _, ref owner)).Message);
+        log.Drop = "EjecutarSQL";
+        Assert.Contains(Inactivity, Assert.Throws<COMException>(() => proxy.EjecutarSQL(new object[] { "delete from t" }, out _, out _)).Message);
+        Assert.Single(Calls("AS_ApplyUpdates"));
+        Assert.Single(Calls("EjecutarSQL"));
+        // Each time the proxy reconnected and signed in again, so the next call works.
+        Assert.Equal(4, Calls("ProgramLogin").Length);
+        Assert.Equal(0, proxy.EjecutarSQL(new object[] { "delete from t" }, out _, out _));
     }
 
     [Fact]
@@ -166,11 +185,11 @@ public class AppServerProxyTests : IDisposable
     }
 
     [Fact]
-    public void ProgramLoginOnLostConnectionReturnsZeroWithExceptionText()
+    public void ProgramLoginOnLostConnectionReturnsOneWithExceptionText()
     {
         Login("ana");
         Restart();
-        Assert.Equal(0, proxy.ProgramLogin(new object[] { "ana" }, out object dataOut, out string error));
+        Assert.Equal(1, proxy.ProgramLogin(new object[] { "ana" }, out object dataOut, out string error));
         Assert.Equal(0, dataOut);
         Assert.NotEmpty(error);
         Assert.Single(Calls("ProgramLogin"));
@@ -179,7 +198,6 @@ public class AppServerProxyTests : IDisposable
     [Fact]
     public void LostConnectionWithoutRetryReportsInactivity()
     {
-        const string inactivity = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         Login("ana");
         foreach (Action call in new Action[] { () => proxy.AS_DataRequest("dsA", DBNull.Value), () => proxy.Generic(DBNull.Value, out _), () => proxy.BuscarFechaServidor() })
         {
@@ -187,7 +205,7 @@ public class AppServerProxyTests : IDisposable
             proxy.Set_Appserver(Server, Service);
             proxy.AS_GetProviderNames();
             Restart();
-            Assert.Contains(inactivity, Assert.Throws<COMException>(call).Message);
+            Assert.Contains(Inactivity, Assert.Throws<COMException>(call).Message);
         }
         Assert.Single(Calls("ProgramLogin"));
     }
