@@ -101,8 +101,7 @@ namespace KactusClient
             // new object[] { "" }.
             if (Params is System.DBNull) Params = "";
             object[] obj = null;
-            // The DBNull test is always true here because an object[] is never DBNull.
-            if (Params is object[] && !(Params is System.DBNull)) obj = ((object[])(Params));
+            if (Params is object[]) obj = ((object[])(Params));
             else
             {
                 obj = new object[1];
@@ -161,8 +160,7 @@ namespace KactusClient
             try
             {
 
-                object obj = this.com.AS_DataRequest(ProviderName, myData);
-                return obj;
+                return this.com.AS_DataRequest(ProviderName, myData);
             }
             catch (System.ServiceModel.FaultException Ex)
             {
@@ -172,8 +170,7 @@ namespace KactusClient
             catch (System.ServiceModel.CommunicationException)
             {
                 //Error de comunicaciones
-                InicializaServer(); object res = com.AS_DataRequest(ProviderName, myData);
-                return res;
+                InicializaServer(); return com.AS_DataRequest(ProviderName, myData);
             }
             catch (System.TimeoutException Ex)
             {
@@ -195,8 +192,7 @@ namespace KactusClient
         {
             try
             {
-                object obj = com.AS_GetProviderNames();
-                return obj;
+                return com.AS_GetProviderNames();
             }
             catch (System.ServiceModel.FaultException Ex)
             {
@@ -207,8 +203,7 @@ namespace KactusClient
             {
                 //Error de comunicaciones
                 InicializaServer();
-                object obj = com.AS_GetProviderNames();
-                return obj;
+                return com.AS_GetProviderNames();
             }
             catch (System.TimeoutException Ex)
             {
@@ -228,8 +223,7 @@ namespace KactusClient
         {
             try
             {
-                object obj = com.AS_GetParams(ProviderName, ref OwnerData);
-                return obj;
+                return com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (System.ServiceModel.FaultException Ex)
             {
@@ -240,8 +234,7 @@ namespace KactusClient
             {
                 //Error de comunicaciones
                 InicializaServer();
-                object obj = com.AS_GetParams(ProviderName, ref OwnerData);
-                return obj;
+                return com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (System.TimeoutException Ex)
             {
@@ -262,8 +255,7 @@ namespace KactusClient
         {
             try
             {
-                object obj = com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
-                return obj;
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (System.ServiceModel.FaultException Ex)
             {
@@ -274,8 +266,7 @@ namespace KactusClient
             {
                 //Error de comunicaciones
                 InicializaServer();
-                object obj = com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
-                return obj;
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (System.TimeoutException Ex)
             {
@@ -413,8 +404,7 @@ namespace KactusClient
         {
             try
             {
-                DateTime pResultado = com.BuscarFechaServidor();
-                return pResultado;
+                return com.BuscarFechaServidor();
             }
             catch (System.ServiceModel.FaultException Ex)
             {
@@ -515,8 +505,7 @@ namespace KactusClient
             try
             {
                 object[] pDataIN2 = ((object[])(pDataIN));
-                int pResultado = com.GenerarRMT(pDataIN2);
-                return pResultado;
+                return com.GenerarRMT(pDataIN2);
             }
             catch (System.ServiceModel.FaultException Ex)
             {
