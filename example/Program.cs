@@ -10,12 +10,12 @@ class Program
 
     static void Main(string[] args)
     {
-        string valueA = args.Length > 0 ? args[0] : "net.tcp://localhost:8523";
-        string valueB = args.Length > 1 ? args[1] : "KFdHforoWCF";
+        string serverAddress = args.Length > 0 ? args[0] : "net.tcp://localhost:8523";
+        string serviceName = args.Length > 1 ? args[1] : "KFdHforoWCF";
         string user = args.Length > 2 ? args[2] : "demo";
         using (var proxy = new AppServerProxy())
         {
-            proxy.Set_Appserver(valueA, valueB);
+            proxy.Set_Appserver(serverAddress, serviceName);
             int code = proxy.ProgramLogin(new object[] { user, "clave" }, out object dataOut, out string error);
             Console.WriteLine($"ProgramLogin: {code} {Text(dataOut)} '{error}'");
 

@@ -362,14 +362,14 @@ namespace KactusClient
         /// </summary>
         public int Generic(object pDataIN, out object pDataOUT)
         {
-            object[] pDataig;
-            if ((pDataIN is System.DBNull)) { pDataig = new object[1]; pDataig[0] = ""; }
-            else pDataig = ((object[])(pDataIN));
+            object[] pDataIN2;
+            if ((pDataIN is System.DBNull)) { pDataIN2 = new object[1]; pDataIN2[0] = ""; }
+            else pDataIN2 = ((object[])(pDataIN));
 
             try
             {
                 object[] obj;
-                int pInt = this.com.Generic(pDataig, out obj);
+                int pInt = this.com.Generic(pDataIN2, out obj);
                 pDataOUT = obj;
                 return pInt;
             }
@@ -615,10 +615,10 @@ namespace KactusClient
             g_valueA = valueA;
             g_valueB = valueB;
             //Lectura del WebService
-            var wrapper1 = new ServiceWrapper<IAppServerService>(valueA, valueB);
+            var wrapper = new ServiceWrapper<IAppServerService>(valueA, valueB);
             if (com != null) ((System.ServiceModel.IClientChannel)com).Abort();
             // Only the channel is kept. The wrapper object is not stored.
-            com = wrapper1.Channel;            
+            com = wrapper.Channel;
         }
         #endregion
         private void OnChannelFaulted(object sender, EventArgs e){}
@@ -630,7 +630,7 @@ namespace KactusClient
         {
             if (this.com != null)
             {
-                // This cast requires com to be a WCF client channel. wrapper1.Channel supplies
+                // This cast requires com to be a WCF client channel. wrapper.Channel supplies
                 // one.
                 if (((System.ServiceModel.IClientChannel)this.com).State == System.ServiceModel.CommunicationState.Faulted) ((System.ServiceModel.IClientChannel)this.com).Abort(); 
                 else ((System.ServiceModel.IClientChannel)this.com).Close();
