@@ -604,8 +604,7 @@ namespace KactusClient
                 throw new COMException(Ex.GetType().FullName + "  " + Ex.Message);
             }
         }
-        #endregion IAppServerProxy Members
-        #region IAppServer Members
+
         /// <summary>
         /// Aborts the previous channel once the new one is built, and does not log in. ProgramLogin
         /// must follow.
